@@ -8,8 +8,8 @@ public class PlayerAudio : PlayerModuleBehaviour {
     private void Start() {
         // Saved PlayerPrefs values go to the mixer unchanged, so they must already be in the mixer
         // parameter's units. GameData supplies the defaults.
-        ChangeVolume(AudioType.SFX, PlayerPrefs.GetFloat("SFX", GameManager.Instance.gameData.sfxVolumeDefaultValue));
-        ChangeVolume(AudioType.Music, PlayerPrefs.GetFloat("Music", GameManager.Instance.gameData.musicVolumeDefaultValue));
+        ChangeVolume(AudioType.SFX, PlayerPrefs.GetFloat("volume_sfx", GameManager.Instance.gameData.sfxVolumeDefaultValue));
+        ChangeVolume(AudioType.Music, PlayerPrefs.GetFloat("volume_music", GameManager.Instance.gameData.musicVolumeDefaultValue));
     }
 
     public void ChangeVolume(AudioType type, float value) {

@@ -43,13 +43,15 @@ public class PuzzleManager : MonoBehaviour
 
     void ShufflePuzzle()
     {
+        int recorded = 0;
         for (int i = 0; i < pieces.Count; i++)
         {
             if (pieces[i] == null) continue;
 
             // Targets must be recorded before the offset below moves the piece, or the scattered
-            // spot would become the goal.
-            pieces[i].Init(this, correctWorldPositions[i]);
+            // spot would become the goal. Only non-null pieces were recorded, so the target is taken
+            // in recording order.
+            pieces[i].Init(this, correctWorldPositions[recorded++]);
 
             // Обязательно для UI - используем RectTransform для хаоса
             RectTransform rt = pieces[i].GetComponent<RectTransform>();

@@ -33,10 +33,9 @@ public class SettingsUI : PanelUIBehaviour
 
     public void OnChangeSensetivity(float value)
     {
-        // Reads the stored sensitivity, which Save has not yet written, so the camera runs one
-        // change behind the slider.
-        player.UpdateSettings(); 
+        // Saved first, because the camera reads the stored sensitivity.
         Save();
+        player.UpdateSettings(); 
     }
     
     public void OnChangeSFXVolume(float value)
@@ -53,8 +52,8 @@ public class SettingsUI : PanelUIBehaviour
 
     private void Save()
     {
-        // Writes all three keys every time; these key names are the ones Load and PlayerCamera
-        // read.
+        // Writes all three keys every time; these key names are the ones Load, PlayerCamera and
+        // PlayerAudio read.
         PlayerPrefs.SetFloat("volume_sfx", sfxSlider.value);
         PlayerPrefs.SetFloat("volume_music", musicSlider.value);
         PlayerPrefs.SetFloat("sensetivity", sensetivitySlider.value);

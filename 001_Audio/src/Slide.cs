@@ -38,12 +38,13 @@ public class Slide : MonoBehaviour
     // Вызывается из родительского менеджера при старте показа
     public void OnSlideShow()
     {
-        // Without an AudioSource the zoom is skipped too.
-        if (audioSource == null) return;
-
-        // Включаем звук и плавно повышаем громкость до нужного значения
-        audioSource.Play();
-        audioSource.DOFade(maxVolume, showDuration).SetEase(Ease.Linear);
+        // Without an AudioSource only the sound is skipped; the zoom still runs.
+        if (audioSource != null)
+        {
+            // Включаем звук и плавно повышаем громкость до нужного значения
+            audioSource.Play();
+            audioSource.DOFade(maxVolume, showDuration).SetEase(Ease.Linear);
+        }
 
         // Медленно увеличиваем картинку на время показа слайда
         transform.localScale = Vector3.one;

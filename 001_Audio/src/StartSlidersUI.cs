@@ -14,14 +14,13 @@ public class StartSlidersUI : MonoBehaviour
 
     private void Start()
     {
+        // Checked before input is disabled, so with no slides input stays on.
+        if (slides == null || slides.Length == 0) return;
+
         if (GameManager.Instance != null && GameManager.Instance.player != null)
         {
-            // Input is disabled before the empty-slides check, so with no slides input is never
-            // enabled again here.
             GameManager.Instance.player.DisableInput();
         }
-
-        if (slides == null || slides.Length == 0) return;
 
 
         if (backgroundCanvasGroup != null)
