@@ -125,6 +125,7 @@ namespace UnityEngine
             }
 
             Component component = (Component)Activator.CreateInstance(type, true);
+            FillSerialized(component, typeof(Component), 0);
             Attach(component, go);
             if (go.activeInHierarchy) Wake(component);
             return component;
@@ -424,6 +425,34 @@ namespace UnityEngine
             }
             foreach (Transform child in source.transform) CopyHierarchy(child.gameObject, go, map);
             return go;
+        }
+
+        /// <summary>
+        /// What Unity's serializer does for a new component or asset: serialized fields that are null get an empty
+        /// string, list, array or a new instance of their serializable class (UnityEvents among them).
+        /// </summary>
+        internal static void FillSerialized(object target, Type stopAt, int depth)
+        {
+            for (Type t = target.GetType(); t != null && t != stopAt && t != typeof(object) && depth < 8; t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(Members))
+                {
+                    if (!IsSerialized(f) || f.GetValue(target) != null) continue;
+                    Type type = f.FieldType;
+                    object value = null;
+                    if (type == typeof(string)) value = "";
+                    else if (type.IsArray) value = Array.CreateInstance(type.GetElementType(), 0);
+                    else if (type.IsClass && !type.IsAbstract && !typeof(Object).IsAssignableFrom(type)
+                        && (type.IsDefined(typeof(SerializableAttribute), false) || typeof(IList).IsAssignableFrom(type)))
+                    {
+                        value = type.GetConstructor(Type.EmptyTypes) == null
+                            ? System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type)
+                            : Activator.CreateInstance(type);
+                        FillSerialized(value, null, depth + 1);
+                    }
+                    if (value != null) f.SetValue(target, value);
+                }
+            }
         }
 
         private static bool IsSerialized(FieldInfo f)

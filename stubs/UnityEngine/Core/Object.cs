@@ -46,6 +46,7 @@ namespace UnityEngine
         {
             T asset = (T)Activator.CreateInstance(typeof(T), true);
             asset.name = typeof(T).Name;
+            Engine.FillSerialized(asset, typeof(ScriptableObject), 0);
             return asset;
         }
     }
