@@ -26,8 +26,6 @@ namespace UnityEngine.InputSystem
         private static Vector2 position;
 
         /// <summary>The mouse movement of this frame (back to zero at the end of the frame).</summary>
-        public static Vector2 mouseDelta => delta;
-        public static Vector2 mousePosition => position;
 
         /// <summary>A binding path for a key: a path as it is (`&lt;Keyboard&gt;/w`), an alias (`mouseLeft`), or a keyboard key name (`w`, `leftShift`).</summary>
         public static string PathOf(string key)
@@ -35,8 +33,6 @@ namespace UnityEngine.InputSystem
             if (key.Contains("/")) return key;
             return aliases.TryGetValue(key, out string path) ? path : "<Keyboard>/" + key;
         }
-
-        public static bool IsPressed(string key) => pressed.Contains(PathOf(key).ToLowerInvariant());
 
         public static void Press(string key)
         {

@@ -24,8 +24,6 @@ namespace UnityEngine.Localization
 
         public string Table => table;
 
-        public string Entry => entry;
-
         /// <summary>True when no table or no entry is set.</summary>
         public bool IsEmpty => string.IsNullOrEmpty(table) || string.IsNullOrEmpty(entry);
 

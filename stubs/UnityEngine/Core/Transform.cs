@@ -19,10 +19,6 @@ namespace UnityEngine
             set => SetParent(value);
         }
 
-        public int childCount => children.Count;
-
-        public Transform GetChild(int index) => children[index];
-
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         public void SetParent(Transform newParent) => SetParent(newParent, true);

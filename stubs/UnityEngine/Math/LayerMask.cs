@@ -20,36 +20,5 @@ namespace UnityEngine
             return mask;
         }
 
-        // Unity's built-in layers; unknown names give -1.
-        public static int NameToLayer(string layerName)
-        {
-            switch (layerName)
-            {
-                case "Default": return 0;
-                case "TransparentFX": return 1;
-                case "Ignore Raycast": return 2;
-                case "Water": return 4;
-                case "UI": return 5;
-                default: return -1;
-            }
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            if (layerNames == null)
-            {
-                return mask;
-            }
-            foreach (string name in layerNames)
-            {
-                int layer = NameToLayer(name);
-                if (layer != -1)
-                {
-                    mask |= 1 << layer;
-                }
-            }
-            return mask;
-        }
     }
 }

@@ -18,38 +18,20 @@ namespace UnityEngine
         private const float Skin = 0.01f;
         private const float StepOffset = 0.3f;
 
-        [SerializeField] private float m_Height = 2f;
-        [SerializeField] private float m_Radius = 0.5f;
-        [SerializeField] private Vector3 m_Center = Vector3.zero;
-        private CollisionFlags m_Flags;
-
-        public float height
-        {
-            get => m_Height;
-            set => m_Height = value;
-        }
-
-        public float radius
-        {
-            get => m_Radius;
-            set => m_Radius = value;
-        }
-
+        public float height = 2f;
+        public float radius = 0.5f;
         /// <summary>The capsule's centre, as an offset from the transform's position.</summary>
-        public Vector3 center
-        {
-            get => m_Center;
-            set => m_Center = value;
-        }
+        public Vector3 center = Vector3.zero;
+        private CollisionFlags m_Flags;
 
         /// <summary>What the last Move touched.</summary>
         public CollisionFlags collisionFlags => m_Flags;
 
         public bool isGrounded => (m_Flags & CollisionFlags.Below) != 0;
 
-        private Vector3 WorldCenter => transform.position + m_Center;
+        private Vector3 WorldCenter => transform.position + center;
 
-        public override Bounds bounds => new Bounds(WorldCenter, new Vector3(m_Radius * 2f, m_Height, m_Radius * 2f));
+        public override Bounds bounds => new Bounds(WorldCenter, new Vector3(radius * 2f, height, radius * 2f));
 
         /// <summary>
         /// Moves by motion. Sideways motion is free; moving down stops on the highest solid top under the footprint
@@ -64,9 +46,9 @@ namespace UnityEngine
             }
 
             Vector3 start = transform.position;
-            Vector3 footprint = start + m_Center + new Vector3(motion.x, 0f, motion.z);
-            float oldBottom = start.y + m_Center.y - m_Height * 0.5f;
-            float oldTop = oldBottom + m_Height;
+            Vector3 footprint = start + center + new Vector3(motion.x, 0f, motion.z);
+            float oldBottom = start.y + center.y - height * 0.5f;
+            float oldTop = oldBottom + height;
             float dy = motion.y;
             CollisionFlags flags = CollisionFlags.None;
 
@@ -127,14 +109,14 @@ namespace UnityEngine
             Vector3 lo = b.min, hi = b.max;
             float dx = footprint.x - Math.Max(lo.x, Math.Min(footprint.x, hi.x));
             float dz = footprint.z - Math.Max(lo.z, Math.Min(footprint.z, hi.z));
-            return dx * dx + dz * dz < m_Radius * m_Radius;
+            return dx * dx + dz * dz < radius * radius;
         }
 
         /// <summary>The capsule: a vertical segment of half length height/2 - radius, swept by radius.</summary>
         internal override bool Intersect(Vector3 origin, Vector3 direction, out float enter, out float exit, out Vector3 normal)
         {
             Vector3 c = WorldCenter;
-            float half = Math.Max(0f, m_Height * 0.5f - m_Radius);
+            float half = Math.Max(0f, height * 0.5f - radius);
             float y0 = c.y - half, y1 = c.y + half;
             enter = float.PositiveInfinity;
             exit = float.NegativeInfinity;
@@ -143,8 +125,8 @@ namespace UnityEngine
             // The capsule is convex and the union of a cylinder and two end spheres, so the line's part inside it runs
             // from the earliest entry to the latest exit among the parts.
             float e, x;
-            if (IntersectSphere(new Vector3(c.x, y0, c.z), m_Radius, origin, direction, out e, out x)) Widen(e, x, ref enter, ref exit);
-            if (IntersectSphere(new Vector3(c.x, y1, c.z), m_Radius, origin, direction, out e, out x)) Widen(e, x, ref enter, ref exit);
+            if (IntersectSphere(new Vector3(c.x, y0, c.z), radius, origin, direction, out e, out x)) Widen(e, x, ref enter, ref exit);
+            if (IntersectSphere(new Vector3(c.x, y1, c.z), radius, origin, direction, out e, out x)) Widen(e, x, ref enter, ref exit);
             if (IntersectCylinder(c, y0, y1, origin, direction, out e, out x)) Widen(e, x, ref enter, ref exit);
             if (enter > exit) return false;
 
@@ -166,7 +148,7 @@ namespace UnityEngine
             exit = float.PositiveInfinity;
             float ox = origin.x - c.x, oz = origin.z - c.z;
             float a = direction.x * direction.x + direction.z * direction.z;
-            float r2 = m_Radius * m_Radius;
+            float r2 = radius * radius;
             if (a < 1e-12f)
             {
                 if (ox * ox + oz * oz > r2) return false;

@@ -13,20 +13,8 @@ namespace UnityEngine
     /// <summary>A shape on an object. Abstract, so a [RequireComponent(typeof(Collider))] adds nothing by itself.</summary>
     public abstract class Collider : Component
     {
-        [SerializeField] private bool m_Enabled = true;
-        [SerializeField] private bool m_IsTrigger;
-
-        public bool enabled
-        {
-            get => m_Enabled;
-            set => m_Enabled = value;
-        }
-
-        public bool isTrigger
-        {
-            get => m_IsTrigger;
-            set => m_IsTrigger = value;
-        }
+        public bool enabled = true;
+        public bool isTrigger;
 
         /// <summary>The world axis-aligned box around the shape.</summary>
         public abstract Bounds bounds { get; }
@@ -35,7 +23,7 @@ namespace UnityEngine
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
 
         /// <summary>Whether the physics sees it: on an active object, not destroyed, and enabled.</summary>
-        internal bool IsActive => IsOn && m_Enabled;
+        internal bool IsActive => IsOn && enabled;
 
         /// <summary>The part of the line origin + t * direction inside the shape, and the outward normal where it enters.</summary>
         internal abstract bool Intersect(Vector3 origin, Vector3 direction, out float enter, out float exit, out Vector3 normal);
@@ -108,34 +96,22 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        [SerializeField] private Vector3 m_Center = Vector3.zero;
-        [SerializeField] private Vector3 m_Size = Vector3.one;
-
         /// <summary>Local centre of the box.</summary>
-        public Vector3 center
-        {
-            get => m_Center;
-            set => m_Center = value;
-        }
-
+        public Vector3 center = Vector3.zero;
         /// <summary>Local size, scaled by the transform.</summary>
-        public Vector3 size
-        {
-            get => m_Size;
-            set => m_Size = value;
-        }
+        public Vector3 size = Vector3.one;
 
         /// <summary>The world box around the eight transformed corners (a rotated box becomes its enclosing box).</summary>
         public override Bounds bounds
         {
             get
             {
-                Vector3 half = m_Size * 0.5f;
-                Bounds b = new Bounds(transform.TransformPoint(m_Center - half), Vector3.zero);
+                Vector3 half = size * 0.5f;
+                Bounds b = new Bounds(transform.TransformPoint(center - half), Vector3.zero);
                 for (int i = 1; i < 8; i++)
                 {
                     Vector3 corner = new Vector3((i & 1) != 0 ? half.x : -half.x, (i & 2) != 0 ? half.y : -half.y, (i & 4) != 0 ? half.z : -half.z);
-                    b.Encapsulate(transform.TransformPoint(m_Center + corner));
+                    b.Encapsulate(transform.TransformPoint(center + corner));
                 }
                 return b;
             }
@@ -147,22 +123,10 @@ namespace UnityEngine
 
     public class SphereCollider : Collider
     {
-        [SerializeField] private Vector3 m_Center = Vector3.zero;
-        [SerializeField] private float m_Radius = 0.5f;
+        public Vector3 center = Vector3.zero;
+        public float radius = 0.5f;
 
-        public Vector3 center
-        {
-            get => m_Center;
-            set => m_Center = value;
-        }
-
-        public float radius
-        {
-            get => m_Radius;
-            set => m_Radius = value;
-        }
-
-        internal Vector3 WorldCenter => transform.TransformPoint(m_Center);
+        internal Vector3 WorldCenter => transform.TransformPoint(center);
 
         /// <summary>The radius scaled by the largest axis of the world scale.</summary>
         internal float WorldRadius
@@ -170,7 +134,7 @@ namespace UnityEngine
             get
             {
                 Vector3 s = LossyScale(transform);
-                return m_Radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
+                return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
             }
         }
 

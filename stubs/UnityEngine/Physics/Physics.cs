@@ -212,8 +212,6 @@ namespace UnityEngine
                 touchingNow.Add(pair);
                 if (touching.Contains(pair)) continue;
 
-                Rigidbody otherBody = h.other.attachedRigidbody;
-                Vector3 otherVelocity = otherBody != null ? otherBody.linearVelocity : Vector3.zero;
                 ContactPoint[] points = ContactPoints(h.own.bounds, h.other.bounds, h.axis, h.sign);
                 ContactPoint[] flipped = new ContactPoint[points.Length];
                 for (int i = 0; i < points.Length; i++)
@@ -222,8 +220,8 @@ namespace UnityEngine
                     flipped[i].m_Normal = -points[i].m_Normal;
                 }
 
-                Collision mine = new Collision { m_Collider = h.other, m_Contacts = points, m_RelativeVelocity = otherVelocity - velocity };
-                Collision theirs = new Collision { m_Collider = h.own, m_Contacts = flipped, m_RelativeVelocity = velocity - otherVelocity };
+                Collision mine = new Collision { m_Collider = h.other, m_Contacts = points };
+                Collision theirs = new Collision { m_Collider = h.own, m_Contacts = flipped };
                 Send(body.gameObject, "OnCollisionEnter", mine);
                 Send(h.other.gameObject, "OnCollisionEnter", theirs);
             }

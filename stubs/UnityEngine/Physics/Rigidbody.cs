@@ -21,40 +21,16 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        [SerializeField] private bool m_UseGravity = true;
-        [SerializeField] private bool m_IsKinematic;
-        [SerializeField] private float m_Mass = 1f;
-        [SerializeField] private CollisionDetectionMode m_CollisionDetectionMode;
+        public bool useGravity = true;
+        public bool isKinematic;
+        public float mass = 1f;
+        public CollisionDetectionMode collisionDetectionMode;
         private Vector3 m_Velocity;
         private Vector3 m_AngularVelocity;
 
         // Added since the last step: accelerations (applied times the step's length) and instant velocity changes.
         internal Vector3 pendingAcceleration;
         internal Vector3 pendingVelocityChange;
-
-        public bool useGravity
-        {
-            get => m_UseGravity;
-            set => m_UseGravity = value;
-        }
-
-        public bool isKinematic
-        {
-            get => m_IsKinematic;
-            set => m_IsKinematic = value;
-        }
-
-        public float mass
-        {
-            get => m_Mass;
-            set => m_Mass = value;
-        }
-
-        public CollisionDetectionMode collisionDetectionMode
-        {
-            get => m_CollisionDetectionMode;
-            set => m_CollisionDetectionMode = value;
-        }
 
         public Vector3 linearVelocity
         {
@@ -78,7 +54,7 @@ namespace UnityEngine
         /// <summary>Takes effect at the next physics step.</summary>
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
-            float inverseMass = m_Mass > 0f ? 1f / m_Mass : 0f;
+            float inverseMass = mass > 0f ? 1f / mass : 0f;
             switch (mode)
             {
                 case ForceMode.Force: pendingAcceleration += force * inverseMass; break;
@@ -135,13 +111,9 @@ namespace UnityEngine
     {
         internal ContactPoint[] m_Contacts;
         internal Collider m_Collider;
-        internal Vector3 m_RelativeVelocity;
 
         public ContactPoint[] contacts => m_Contacts;
         public Collider collider => m_Collider;
         public GameObject gameObject => m_Collider == null ? null : m_Collider.gameObject;
-
-        /// <summary>The other's velocity minus this object's, at the moment of contact.</summary>
-        public Vector3 relativeVelocity => m_RelativeVelocity;
     }
 }
