@@ -8,22 +8,17 @@ namespace DG.Tweening
     {
         /// <summary>Fades the group's alpha from its value when the tween starts.</summary>
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
-        {
-            float start = 0f;
-            return new Tweener(target, duration,
-                () => start = target.alpha,
-                p => target.alpha = start + (endValue - start) * p,
-                () => target.alpha = endValue);
-        }
+            => To(target, () => target.alpha, v => target.alpha = v, endValue, duration);
 
         /// <summary>Fades the source's volume.</summary>
         public static Tweener DOFade(this AudioSource target, float endValue, float duration)
+            => To(target, () => target.volume, v => target.volume = v, endValue, duration);
+
+        /// <summary>Tweens a float of the target from its value when the tween starts.</summary>
+        internal static Tweener To(Component target, Func<float> get, Action<float> set, float endValue, float duration)
         {
             float start = 0f;
-            return new Tweener(target, duration,
-                () => start = target.volume,
-                p => target.volume = start + (endValue - start) * p,
-                () => target.volume = endValue);
+            return new Tweener(target, duration, () => start = get(), p => set(start + (endValue - start) * p), () => set(endValue));
         }
 
         public static Tweener DOScale(this Transform target, float endValue, float duration)

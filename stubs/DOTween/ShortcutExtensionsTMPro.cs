@@ -7,13 +7,7 @@ namespace DG.Tweening
     public static class ShortcutExtensionsTMPro
     {
         public static Tweener DOFade(this TMP_Text target, float endValue, float duration)
-        {
-            float start = 0f;
-            return new Tweener(target, duration,
-                () => start = target.color.a,
-                p => SetAlpha(target, start + (endValue - start) * p),
-                () => SetAlpha(target, endValue));
-        }
+            => ShortcutExtensions.To(target, () => target.color.a, a => SetAlpha(target, a), endValue, duration);
 
         private static void SetAlpha(TMP_Text target, float alpha)
         {
