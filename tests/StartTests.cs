@@ -144,9 +144,16 @@ public class StartTests : SceneTest
         Player.LookToTarget(target.transform);
         Engine.Run(3f);
         Assert.Equal(90f, Player.transform.eulerAngles.y, 0);
+        // A look-at that ends at once (already faced, or straight overhead) leaves the mouse look working.
+        Player.LookToTarget(target.transform);
         InputDevices.MoveMouse(new Vector2(10f, 0f));
         Engine.Frame(1f / 60f);
         Assert.Equal(94f, Player.transform.eulerAngles.y, 0);
+        target.transform.position = head.position + Vector3.up * 2f;
+        Player.LookToTarget(target.transform);
+        InputDevices.MoveMouse(new Vector2(10f, 0f));
+        Engine.Frame(1f / 60f);
+        Assert.Equal(98f, Player.transform.eulerAngles.y, 0);
     }
 
     [Fact]

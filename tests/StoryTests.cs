@@ -138,10 +138,16 @@ public class StoryTests : SceneTest
         // The finish re-arms the zone, and the player inside enters it again.
         Assert.True(RunUntil(() => Text == "Find trails"));
         Assert.True(RunUntil(() => Count == "0/2" && Description == "Trail 1"));
+        // An item used out of turn does not count and stays usable for its turn.
         Use(trails[1]);
         Engine.Run(3f);
-        Assert.False(trails[1].activeSelf);
+        Assert.True(trails[1].activeSelf);
         Assert.Equal(("0/2", "Trail 1"), (Count, Description));
+        Use(trails[0]);
+        Assert.True(RunUntil(() => Count == "1/2"));
+        Use(trails[1]);
+        Assert.True(RunUntil(() => hata.isFinishTrails));
+        Assert.False(trails[1].activeSelf);
         Assert.Empty(errors);
     }
 
@@ -190,6 +196,7 @@ public class StoryTests : SceneTest
         Assert.NotEqual("Trash can", Text);
         Assert.True(RunUntil(() => Text == "Trash can", 0.8f));
         Assert.True(RunUntil(() => Description == "Check the can"));
+        Assert.Equal("", Count);
 
         CanvasGroup letter = scene.Player.letterUI.canvasGroup;
         Cursor.lockState = CursorLockMode.Locked;

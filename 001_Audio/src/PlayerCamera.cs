@@ -39,7 +39,7 @@ public class PlayerCamera : PlayerModuleBehaviour
     private float currentBob;
     private float baseFov;
 
-    private Coroutine lookToTargetRoutine;
+    private IEnumerator lookToTargetRoutine;
 
     private void Start()
     {
@@ -180,7 +180,11 @@ public class PlayerCamera : PlayerModuleBehaviour
         StopLookToTarget();
 
         if (target != null)
-            lookToTargetRoutine = StartCoroutine(LookToTargetRoutine(target));
+        {
+            // Stored before it starts, so a routine that ends before its first yield leaves it cleared.
+            lookToTargetRoutine = LookToTargetRoutine(target);
+            StartCoroutine(lookToTargetRoutine);
+        }
     }
 
     public void StopLookToTarget()

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Proof quest item: interactable only after Quest_Proof starts; reports its data before hiding.
+/// Proof quest item: interactable only after Quest_Proof starts; reports its data and hides when it counted.
 /// </summary>
 public class QuestItem_Proof : SearchQuestItemBehaviour
 {
@@ -13,8 +13,8 @@ public class QuestItem_Proof : SearchQuestItemBehaviour
 
     public override void OnInteract()
     {
-        // Reported before base.OnInteract deactivates the object.
-        Quest_Proof.Instance.FindQuestItem(this.data);
-        base.OnInteract();
+        // Reported before base.OnInteract deactivates the object; an item out of turn stays.
+        if (Quest_Proof.Instance.FindQuestItem(this.data))
+            base.OnInteract();
     }
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Trail quest item: interactable only after Quest_Trail starts; reports its data before hiding.
+/// Trail quest item: interactable only after Quest_Trail starts; reports its data and hides when it counted.
 /// </summary>
 public class QuestItem_Trail : SearchQuestItemBehaviour
 {
@@ -13,8 +13,8 @@ public class QuestItem_Trail : SearchQuestItemBehaviour
 
     public override void OnInteract()
     {
-        // Reported before base.OnInteract deactivates the object.
-        Quest_Trail.Instance.FindQuestItem(this.data);
-        base.OnInteract();
+        // Reported before base.OnInteract deactivates the object; an item out of turn stays.
+        if (Quest_Trail.Instance.FindQuestItem(this.data))
+            base.OnInteract();
     }
 }

@@ -89,15 +89,15 @@ public abstract class SearchQuestBehaviour : MonoBehaviour
         questUI.Show(currentCount, maxCount, this.itemsToFind[currentIndex].itemDescriptionForUI);
     }
 
-    // Поиск объекта
-    public void FindQuestItem(QuestData questData)
+    // Поиск объекта; true when the item counted
+    public bool FindQuestItem(QuestData questData)
     {
         if (currentIndex >= itemsToFind.Count)
-            return;
+            return false;
 
-        // A found item that is not the current one is ignored, yet its object still hides itself.
+        // A found item that is not the current one is ignored, and its object stays for its turn.
         if (itemsToFind[currentIndex] != questData)
-            return;
+            return false;
 
         findedCount++;
         currentIndex++;
@@ -105,6 +105,7 @@ public abstract class SearchQuestBehaviour : MonoBehaviour
         // Called by name, so renaming ProcessQuest breaks this silently; the half second lets the
         // pickup finish first.
         Invoke("ProcessQuest", 0.5f);
+        return true;
     }
 
     // Окончание квеста

@@ -22,6 +22,7 @@ public class SearchQuestUI : MonoBehaviour
 
     public void Show(LocalizedString description)
     {
+        count.text = string.Empty;
         this.description.text = description.GetLocalizedString();
         canvasGroup.DOFade(1, 1);
     }

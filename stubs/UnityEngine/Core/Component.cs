@@ -51,6 +51,8 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(routine);
 
+        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(Engine.FindCoroutine(routine));
+
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
     }
 }

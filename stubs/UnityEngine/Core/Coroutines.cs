@@ -39,6 +39,7 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
+        internal readonly IEnumerator routine;
         internal bool done;
         private readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         private int yieldFrame;
@@ -48,6 +49,7 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
+            this.routine = routine;
             stack.Push(routine);
         }
 

@@ -322,6 +322,8 @@ namespace UnityEngine
             coroutines.Remove(coroutine);
         }
 
+        internal static Coroutine FindCoroutine(IEnumerator routine) => coroutines.Find(c => c.routine == routine);
+
         internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine c in coroutines.ToArray())
