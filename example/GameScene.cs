@@ -200,8 +200,10 @@ public class GameScene
         Text("Label", answerButton.transform);
         Set(player.doprosUI, "answerButtonPrefab", answerButton);
 
-        GameObject pause = Child("Pause", ui.transform);
-        pause.AddComponent<PauseUI>().container = Child("PausePanel", pause.transform);
+        PauseUI pause = Child("Pause", ui.transform).AddComponent<PauseUI>();
+        pause.container = Child("PausePanel", pause.transform);
+        Child("Resume", pause.container.transform).AddComponent<Button>().onClick.AddListener(pause.Resume);
+        Child("Exit", pause.container.transform).AddComponent<Button>().onClick.AddListener(pause.Exit);
 
         SettingsUI settings = Child("Settings", ui.transform).AddComponent<SettingsUI>();
         settings.container = Child("SettingsPanel", settings.transform);

@@ -35,21 +35,28 @@ public static class Program
         {
             string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) continue;
-            switch (words[0])
+            try
             {
-                case "press": InputDevices.Press(words[1]); Engine.Frame(FrameTime); break;
-                case "release": InputDevices.Release(words[1]); Engine.Frame(FrameTime); break;
-                case "tap":
-                    InputDevices.Press(words[1]);
-                    Engine.Frame(FrameTime);
-                    InputDevices.Release(words[1]);
-                    Engine.Frame(FrameTime);
-                    break;
-                case "mouse": InputDevices.MoveMouse(new Vector2(Number(words[1]), Number(words[2]))); Engine.Frame(FrameTime); break;
-                case "wait": Engine.Run(Number(words[1]), FrameTime); break;
-                case "click": Click(words[1]); Engine.Frame(FrameTime); break;
-                case "quit": quit = true; break;
-                default: Console.WriteLine("unknown command: " + words[0]); break;
+                switch (words[0])
+                {
+                    case "press": InputDevices.Press(words[1]); Engine.Frame(FrameTime); break;
+                    case "release": InputDevices.Release(words[1]); Engine.Frame(FrameTime); break;
+                    case "tap":
+                        InputDevices.Press(words[1]);
+                        Engine.Frame(FrameTime);
+                        InputDevices.Release(words[1]);
+                        Engine.Frame(FrameTime);
+                        break;
+                    case "mouse": InputDevices.MoveMouse(new Vector2(Number(words[1]), Number(words[2]))); Engine.Frame(FrameTime); break;
+                    case "wait": Engine.Run(Number(words[1]), FrameTime); break;
+                    case "click": Click(words[1]); Engine.Frame(FrameTime); break;
+                    case "quit": quit = true; break;
+                    default: Console.WriteLine("unknown command: " + words[0]); break;
+                }
+            }
+            catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
+            {
+                Console.WriteLine("missing or unreadable number in: " + line);
             }
             Console.WriteLine(Status(scene));
         }
@@ -60,7 +67,7 @@ public static class Program
     private static float Number(string text) => float.Parse(text, CultureInfo.InvariantCulture);
 
     /// <summary>What Unity's event system does on a click: the click handlers, then the button's onClick.</summary>
-    private static void Click(string name)
+    public static void Click(string name)
     {
         GameObject target = GameObject.Find(name);
         if (target == null)

@@ -42,17 +42,20 @@ public class SettingsTests : SceneTest
 
         InputDevices.Press("escape");
         Engine.Frame(1f / 60f);
+        InputDevices.Release("escape");
         Assert.True(pause.container.activeSelf);
         Assert.All(huds, hud => Assert.False(hud.activeSelf));
 
-        pause.Resume();
+        Program.Click("Resume");
         Assert.False(pause.container.activeSelf);
         Assert.All(huds, hud => Assert.True(hud.activeSelf));
 
         bool quit = false;
         Action onQuit = () => quit = true;
         Application.quitting += onQuit;
-        pause.Exit();
+        InputDevices.Press("escape");
+        Engine.Frame(1f / 60f);
+        Program.Click("Exit");
         Application.quitting -= onQuit;
         Assert.True(quit);
     }
