@@ -33,6 +33,9 @@ public class StartTests : SceneTest
             PlayerMap.Disable();
             GameManager.Instance.StartGame();
             Assert.True(PlayerMap.enabled);
+            // A second GameManager, as from a scene loaded again, goes without making a player.
+            GameManager copy = Object.Instantiate(scene.manager);
+            Assert.Same(Player, copy.player);
 
             Restart();
             order.Clear();
@@ -75,6 +78,12 @@ public class StartTests : SceneTest
 
         InputDevices.Press("space");
         Assert.True(RunUntil(() => Player.transform.position.y > 0.9f, 1f));
+        // Without air control a key pressed in the air does not steer.
+        float z = Player.transform.position.z;
+        InputDevices.Press("w");
+        Engine.Run(0.1f);
+        InputDevices.Release("w");
+        Assert.Equal(z, Player.transform.position.z, 3);
         Assert.True(RunUntil(() => Player.Movement.IsGrounded() && Player.Movement.GetState() == "Standing", 2f));
         Assert.Equal(0f, Player.transform.position.y, 3);
         InputDevices.Release("space");

@@ -144,9 +144,11 @@ public class StoryTests : SceneTest
         Assert.True(trails[1].activeSelf);
         Assert.Equal(("0/2", "Trail 1"), (Count, Description));
         Use(trails[0]);
-        Assert.True(RunUntil(() => Count == "1/2"));
+        // The last item, found while its announcement still plays, ends the quest all the same.
+        Assert.True(RunUntil(() => Text == "Find trail 2"));
         Use(trails[1]);
         Assert.True(RunUntil(() => hata.isFinishTrails));
+        Engine.Run(1f);
         Assert.False(trails[1].activeSelf);
         Assert.Empty(errors);
     }

@@ -42,6 +42,15 @@ public class UseTests : SceneTest
         Engine.Run(0.3f);
     }
 
+    /// <summary>A plain collider between the eyes and what stands Ahead.</summary>
+    private static GameObject Wall()
+    {
+        GameObject wall = GameScene.Box("Wall", new Vector3(0f, 1.6f, 0.7f), new Vector3(1f, 1f, 0.1f));
+        wall.SetActive(true);
+        Engine.Run(0.1f);
+        return wall;
+    }
+
     private static void Near(Vector3 expected, Vector3 actual) => Assert.True(Vector3.Distance(expected, actual) < 0.01f, expected + " vs " + actual);
 
     [Fact]
@@ -54,7 +63,10 @@ public class UseTests : SceneTest
         box.effectsData.interactAudioClip = GameScene.Clip("use");
         int runs = 0;
         box.OnInteraction.AddListener(() => runs++);
+        InteractableObject other = Put<InteractableObject>(new Vector3(5f, 0.25f, 5f));
+        other.effectsData = box.effectsData;
         box.gameObject.SetActive(true);
+        other.gameObject.SetActive(true);
         TMP_Text text = UseText;
         Engine.Run(0.1f);
         Assert.Equal("<color=#00FF00>[E]</color> Use", Shown(text));
@@ -67,6 +79,13 @@ public class UseTests : SceneTest
         Assert.Null(Shown(text));
         Look(-450f);
         Assert.Equal("<color=#00FF00>[E]</color> Use", Shown(text));
+        // A press aimed at a collider without a useable is dropped, not spent on the useable behind it.
+        GameObject wall = Wall();
+        Assert.Null(Shown(text));
+        Press("e");
+        Object.Destroy(wall);
+        Engine.Run(0.1f);
+        Assert.Equal(1, runs);
 
         box.canUse = false;
         Press("e");
@@ -116,6 +135,14 @@ public class UseTests : SceneTest
         Assert.Single(source.played);
         Engine.Run(0.5f);
         Assert.Same(close, source.played[1].sound);
+        // Opened again while closing, it still turns only to the open pose.
+        Press("e");
+        Engine.Run(0.6f);
+        Press("e");
+        Engine.Run(0.2f);
+        Press("e");
+        Engine.Run(0.6f);
+        Assert.InRange(Vector3.Angle(Vector3.right, door.transform.forward), 0f, 0.5f);
 
         OpenableObject slide = Put<OpenableObject>(new Vector3(3f, 1f, 3f));
         slide.openType = OpenType.Position;
@@ -130,6 +157,11 @@ public class UseTests : SceneTest
         Assert.Equal(new Vector3(3f, 1f, 2f), slide.transform.position);
         Engine.Run(1.1f);
         Assert.Equal(new Vector3(3f, 1f, 3f), slide.transform.position);
+        slide.Open();
+        Engine.Run(1.1f);
+        slide.Open();
+        Engine.Run(0.5f);
+        Assert.Equal(new Vector3(3f, 1f, 2f), slide.transform.position);
     }
 
     [Fact]
@@ -146,7 +178,10 @@ public class UseTests : SceneTest
         fx.contactParticleThreshold = 6f;
         box.useSFX = true;
         Spark.made = 0;
+        GrabbableObject other = Put<GrabbableObject>(new Vector3(5f, 0.2f, 5f), 0.4f);
+        other.effectsData = fx;
         box.gameObject.SetActive(true);
+        other.gameObject.SetActive(true);
         Rigidbody body = box.GetComponent<Rigidbody>();
         UseGrab grab = scene.Player.GetComponentInChildren<UseGrab>();
         Joint joint = grab.GetComponent<Joint>();
@@ -204,6 +239,13 @@ public class UseTests : SceneTest
         Look(450f);
         Press("mouseLeft");
         Look(-450f);
+        Assert.Null(joint.connectedBody);
+        // A collider that is not grabbable hides the prompt and drops the press.
+        GameObject wall = Wall();
+        Assert.Null(Shown(((UseGrabHUD)grab.hud).text));
+        Press("mouseLeft");
+        Object.Destroy(wall);
+        Engine.Run(0.1f);
         Assert.Null(joint.connectedBody);
 
         box.canUse = false;

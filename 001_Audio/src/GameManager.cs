@@ -15,7 +15,8 @@ public class GameManager : GameManagerBehaviour
     public override void Awake()
     {
         // Инициализируем экзмепляр класса текущим объектом если он сам равен NULL
-        if (Instance == null) Instance = this; else Destroy(gameObject);
+        // A duplicate stops here, before it makes a player of its own.
+        if (Instance == null) Instance = this; else { Destroy(gameObject); return; }
 
         base.Awake();
 

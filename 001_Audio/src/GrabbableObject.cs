@@ -31,7 +31,9 @@ public class GrabbableObject : MonoBehaviour, IGrabbable
         rigidbody = GetComponent<Rigidbody>();
         grabPhysics = GetComponent<GrabPhysics>();
 
-        // effectsData must be assigned, since it is used here unconditionally.
+        // effectsData must be assigned, since it is used here unconditionally; a copy of the shared
+        // asset keeps this object's source.
+        effectsData = Instantiate(effectsData);
         effectsData.Initialize(transform);
     }
 

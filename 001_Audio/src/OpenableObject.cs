@@ -60,15 +60,16 @@ public class OpenableObject : UseableBehaviour
 
     private bool isOpen;
     private Coroutine animationCoroutine;
+    private Coroutine autoCloseCoroutine;
 
     private void Awake()
     {
         // Captured once in Awake, so every rotation close returns to this pose rather than to
         // wherever the object was when opened.
         startRotation = transform.localRotation.eulerAngles;
-        // World position, while OpenByPosition moves in local space; CloseByPosition returns here
-        // in world space.
-        startPosition = transform.position;
+        // Local position, the space OpenByPosition and CloseByPosition move in, so a move of the
+        // parent or a placing after Awake is kept.
+        startPosition = transform.localPosition;
     }
 
     // инициализация
@@ -134,11 +135,15 @@ public class OpenableObject : UseableBehaviour
 
         PlayAudio(openClip, openClipDelay);
 
-        // This overwrites the handle of the open animation, so a Close before the timer ends stops
-        // the timer, not the sliding or turning.
+        // The timer keeps a handle of its own, so a Close before it ends stops the sliding or
+        // turning, and a new open restarts the timer.
         if (autoClose)
         {
-            animationCoroutine = StartCoroutine(AutoClose());
+            if (autoCloseCoroutine != null)
+            {
+                StopCoroutine(autoCloseCoroutine);
+            }
+            autoCloseCoroutine = StartCoroutine(AutoClose());
         }
     }
 
@@ -171,8 +176,8 @@ public class OpenableObject : UseableBehaviour
         // локальная позиция объекта и позиция открытия
         Vector3 startPosition = transform.localPosition;
         // Example: direction (0,0,-1) and positionAmount 1 move the object one unit back from its
-        // current local position.
-        Vector3 endPosition = startPosition + positionAmount * direction;
+        // closed local position, also when opened again while closing.
+        Vector3 endPosition = this.startPosition + positionAmount * direction;
 
         // The state flips and OnOpen fires before the motion starts, so a second use during the
         // animation already closes.
@@ -196,13 +201,13 @@ public class OpenableObject : UseableBehaviour
 
     IEnumerator OpenByRotation()
     {
-        Vector3 rotation = transform.localEulerAngles;
+        Vector3 rotation = this.startRotation;
 
         switch (rotationAxis)
         {
             case Axis.X:
-                // Adds to the current angles, so repeated opens without a close would turn further
-                // each time.
+                // Adds to the closed pose's angles, so opening again while closing still ends at
+                // the open pose.
                 rotation.x += rotationAmount;
                 break;
             case Axis.Y:
@@ -256,7 +261,7 @@ public class OpenableObject : UseableBehaviour
 
     IEnumerator CloseByPosition()
     {
-        Vector3 startPosition = transform.position;
+        Vector3 startPosition = transform.localPosition;
         Vector3 endPosition = this.startPosition;
 
         isOpen = false;
@@ -265,13 +270,13 @@ public class OpenableObject : UseableBehaviour
         float time = 0;
         while (time < 1)
         {
-            transform.position = Vector3.Lerp(startPosition, endPosition, time);
+            transform.localPosition = Vector3.Lerp(startPosition, endPosition, time);
             yield return null;
 
             time += Time.deltaTime * speed;
         }
 
-        transform.position = endPosition;
+        transform.localPosition = endPosition;
     }
 
     IEnumerator AutoClose()

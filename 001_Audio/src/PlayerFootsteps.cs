@@ -51,7 +51,7 @@ public class PlayerFootsteps : PlayerModuleBehaviour
             return;
 
         AudioClip[] clips = footstepsData.GetClipsByTag(hit.collider.tag);
-        if (clips == null || clips.Length == 0)
+        if (clips == null || clips.Length == 0 || audioSource == null)
             return;
 
         audioSource.pitch = GetPitch();

@@ -250,7 +250,8 @@ public class PlayerMovement : PlayerModuleBehaviour
         {
             ApplyAirMovement();
         }
-        else
+        // Airborne without air control, the movement keeps its take-off value.
+        else if (isGrounded)
         {
             ApplyGroundMovement();
         }

@@ -101,6 +101,8 @@ public abstract class SearchQuestBehaviour : MonoBehaviour
 
         findedCount++;
         currentIndex++;
+        // Found while its announcement still plays: that dialogue's end no longer shows this item.
+        questDialogue.OnExit -= OnQuestDialogueFinish;
 
         // Called by name, so renaming ProcessQuest breaks this silently; the half second lets the
         // pickup finish first.

@@ -20,9 +20,20 @@ public class TrashCan_Item : MonoBehaviour
         interactable.canUse = true;
     }
 
+    private void OnEnable()
+    {
+        // Start adds the listener the first time; this adds it back after a disable.
+        if (interactable != null) interactable.OnInteraction.AddListener(OnInteract);
+    }
+
     private void OnDisable()
     {
         interactable.OnInteraction.RemoveListener(OnInteract);
+    }
+
+    private void OnDestroy()
+    {
+        if (Quest_Trail.Instance != null) Quest_Trail.Instance.OnFinishQuest.RemoveListener(OnFinishTrailQuest);
     }
 
     public virtual void OnInteract()

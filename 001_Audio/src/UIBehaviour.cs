@@ -22,8 +22,8 @@ public class UIBehaviour : MonoBehaviour
     
     public virtual void OnDisable()
     {
-        // Throws if SetPlayer was never called, because player is still null.
-        player.OnPause -= OnPause;
+        // Nothing to unsubscribe if SetPlayer was never called.
+        if (player != null) player.OnPause -= OnPause;
     }
 
     public virtual void OnPause(bool isPause)

@@ -22,8 +22,8 @@ public class UseGrab : UseBehaviour
     }
 
     public void OnGrab(InputAction.CallbackContext context) {
-        // Grab toggles. A press while holding drops gently; otherwise the press is latched until a
-        // grabbable is hit.
+        // Grab toggles. A press while holding drops gently; otherwise the press is latched while the
+        // aim stays on a grabbable.
         if (context.started) inputGrab = true;
 
         if (inputGrab && currentGrabbable != null)
@@ -46,10 +46,15 @@ public class UseGrab : UseBehaviour
             string message = GetFormattedMessage(grabbable.GetMessage(), grabbable.CanUse(), actionMapName, grabActionName);
             if (!grabbable.IsHidden())
                 useableHUD.Show(message);
+            else
+                useableHUD.Hide();
 
             if (inputGrab)
                 Grab(grabbable);
         }
+        else
+            // A collider that is not grabbable counts as a miss.
+            OnRaycastMiss();
     }
 
     public override void OnRaycastMiss() {

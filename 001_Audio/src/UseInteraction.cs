@@ -21,6 +21,8 @@ public class UseInteraction : UseBehaviour
             string message = GetFormattedMessage(useable.GetMessage(), useable.CanUse(), actionMapName, actionName);
             if (!useable.IsHidden()) 
                 useableHUD.Show(message);
+            else
+                useableHUD.Hide();
 
             if (input) {
                 // Cleared before Use so one press triggers one use, not one use per frame of
@@ -30,7 +32,8 @@ public class UseInteraction : UseBehaviour
             }
         }
         else
-            useableHUD.Hide();
+            // A collider without a useable counts as a miss, so a press aimed at it is discarded.
+            OnRaycastMiss();
     }
 
     public override void OnRaycastMiss() {

@@ -24,6 +24,8 @@ public class UseableBehaviour : MonoBehaviour, IUseable
     /// </summary>
     public virtual void Start()
     {
+        // A copy of the shared asset keeps this object's source.
+        effectsData = Instantiate(effectsData);
         effectsData.Initialize(transform);
     }
 

@@ -27,7 +27,7 @@ public class UseableEffectsData : ScriptableObject
     }
 
     /// <summary>
-    /// Overwrites the clip on the one shared source, so a new call cuts off a sound still playing.
+    /// Overwrites the clip on the one source, so a new call cuts off a sound still playing.
     /// </summary>
     public void PlaySFX(AudioClip clip)
     {

@@ -388,6 +388,14 @@ namespace UnityEngine
         /// <summary>Copies a GameObject hierarchy: references inside the copy point at the copies, assets are shared.</summary>
         internal static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation)
         {
+            if (original is ScriptableObject)
+            {
+                // An asset's copy gets its serialized fields; references to other objects stay shared.
+                Object asset = (Object)Activator.CreateInstance(original.GetType(), true);
+                CopyFields(original, asset, typeof(ScriptableObject), new Dictionary<object, object>());
+                asset.name = original.name + "(Clone)";
+                return asset;
+            }
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject copy = CopyHierarchy(source, null, map);
