@@ -68,7 +68,7 @@ public class OpenableObject : UseableBehaviour
         // wherever the object was when opened.
         startRotation = transform.localRotation.eulerAngles;
         // Local position, the space OpenByPosition and CloseByPosition move in, so a move of the
-        // parent or a placing after Awake is kept.
+        // parent after Awake is kept.
         startPosition = transform.localPosition;
     }
 

@@ -385,7 +385,7 @@ namespace UnityEngine
 
         // ---- instantiate ----------------------------------------------------------------------
 
-        /// <summary>Copies a GameObject hierarchy: references inside the copy point at the copies, assets are shared.</summary>
+        /// <summary>Copies an asset's fields, or a GameObject hierarchy: references inside the copy point at the copies, assets are shared.</summary>
         internal static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation)
         {
             if (original is ScriptableObject)
