@@ -31,17 +31,17 @@ public class GameScene
 
     public Player Player => manager.player;
 
-    /// <summary>The game's shipped data: 001_Audio/Data, found upward from the program.</summary>
+    /// <summary>The game's shipped data: Game/Data, found upward from the program.</summary>
     public static string DataFolder
     {
         get
         {
             for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
             {
-                string data = Path.Combine(dir.FullName, "001_Audio", "Data");
+                string data = Path.Combine(dir.FullName, "Game", "Data");
                 if (Directory.Exists(data)) return data;
             }
-            throw new DirectoryNotFoundException("001_Audio/Data");
+            throw new DirectoryNotFoundException("Game/Data");
         }
     }
 
