@@ -13,7 +13,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The bootstrap scene, built the way a scene load builds it: objects inactive, fields filled as the inspector
-/// would, then activated. The tests build the same scene and add what each job needs.
+/// would, then activated. The tests build the same scene and add what each of them needs.
 /// </summary>
 public class GameScene
 {

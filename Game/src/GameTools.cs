@@ -26,11 +26,10 @@ public static class GameTools
         Gizmos.color = Color.yellow;
         float h = controller.height; float r = controller.radius;
         Vector3 centerWorld = controller.gameObject.transform.TransformPoint(controller.center);
-        float offset = (h * 0.5f);
         // Both ends sit half the height minus the radius from the center, so the hemispheres close
         // the capsule. Height 2 with radius 0.5 gives 0.5 up and 0.5 down.
-        Vector3 downOffset = Vector3.up * (offset - r); Vector3 topOffset = Vector3.up * (offset - r);
-        Vector3 bottom = centerWorld - downOffset; Vector3 topCenter = centerWorld + topOffset;
+        Vector3 offset = Vector3.up * (h * 0.5f - r);
+        Vector3 bottom = centerWorld - offset; Vector3 topCenter = centerWorld + offset;
         DrawWireCapsule(bottom, topCenter, r);
     }
     public static void DrawWireCapsule(Vector3 bottom, Vector3 top, float radius)

@@ -32,9 +32,9 @@ public class GrabPhysics : MonoBehaviour
 
         Vector3 direction = origin.forward;
         Vector3 force = CalculateForce(direction, powerMode);
-        ForceMode cForceMode = CalculateForceMode(powerMode);
+        ForceMode forceMode = CalculateForceMode(powerMode);
 
-        rigidbody.AddForce(force, cForceMode);
+        rigidbody.AddForce(force, forceMode);
     }
 
     private ForceMode CalculateForceMode(DropPowerMode powerMode) {

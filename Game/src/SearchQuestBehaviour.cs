@@ -84,9 +84,7 @@ public abstract class SearchQuestBehaviour : MonoBehaviour
     {
         questDialogue.OnExit -= OnQuestDialogueFinish;
 
-        var currentCount = this.findedCount;
-        var maxCount = this.itemsToFind.Count;
-        questUI.Show(currentCount, maxCount, this.itemsToFind[currentIndex].itemDescriptionForUI);
+        questUI.Show(findedCount, itemsToFind.Count, itemsToFind[currentIndex].itemDescriptionForUI);
     }
 
     // Поиск объекта; true when the item counted

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Game.Audio;
-using Localization = UnityEngine.Localization.LocalizedString;
+using UnityEngine.Localization;
 
 [DisallowMultipleComponent]
 [RequireComponent(typeof(Collider))]
@@ -12,7 +12,7 @@ public class UseableBehaviour : MonoBehaviour, IUseable
     public bool canUse = true;
 
     [Header("UI")]
-    public Localization message;
+    public LocalizedString message;
 
     [Header("Effects")]
     public bool useSFX = true;
