@@ -22,10 +22,9 @@ namespace UnityEngine.InputSystem
         private const string PositionPath = "<mouse>/position";
 
         private static readonly HashSet<string> pressed = new HashSet<string>();
+        /// <summary>The mouse movement of this frame (back to zero at the end of the frame).</summary>
         private static Vector2 delta;
         private static Vector2 position;
-
-        /// <summary>The mouse movement of this frame (back to zero at the end of the frame).</summary>
 
         /// <summary>A binding path for a key: a path as it is (`&lt;Keyboard&gt;/w`), an alias (`mouseLeft`), or a keyboard key name (`w`, `leftShift`).</summary>
         public static string PathOf(string key)

@@ -19,6 +19,5 @@ namespace UnityEngine
             mask.m_Mask = intVal;
             return mask;
         }
-
     }
 }
